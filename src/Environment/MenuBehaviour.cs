@@ -61,6 +61,8 @@ namespace Environment
                 throw new MissingComponentException("There is no component in " + name);
             }
 
+            settings.OnStateChange += ChangeGameState;
+
             player = FindObjectOfType<PlayerBehaviour>();
             // Time stays frozen until Play or Continue sets it back to 1. Scaled WaitForSeconds
             // delays elsewhere do not elapse meanwhile.
@@ -79,12 +81,14 @@ namespace Environment
             nextBtn.onClick.RemoveListener(OnNextLevel);
             player.PauseGame -= OnPause;
             levelEnd -= OnLevelEnd;
+            settings.OnStateChange -= ChangeGameState;
         }
 
         private void ChangeGameState(GameState state)
         {
             // Dead labels the shared button "restart" and any other state labels it "end". This
             // matches the two branches of OnRestartExit.
+            lastState = state;
             if (state.Equals(GameState.Dead))
             {
                 restartEndBtn.GetComponent<TMPro.TextMeshPro>().text = "restart";
