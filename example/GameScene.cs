@@ -103,6 +103,7 @@ namespace Example
                     other.gameObject.SendMessage("OnTriggerEnter2D", Find<Collider2D>("Player"));
                     break;
                 case "wait" when float.TryParse(name, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds):
+                    // All but the last frame; that one runs below, as after every command.
                     for (int frame = 1; frame < Math.Round(seconds / Step); frame++)
                     {
                         StandIn.RunFrame(Step);

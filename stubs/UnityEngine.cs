@@ -121,7 +121,6 @@ namespace UnityEngine
         public override string name => gameObject.name;
 
         public T GetComponent<T>() where T : class => gameObject.GetComponent<T>();
-        public T GetComponentInChildren<T>() where T : class => gameObject.GetComponentInChildren<T>();
     }
 
     public class Transform : Component
