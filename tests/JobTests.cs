@@ -108,6 +108,7 @@ namespace Tests
                 Play("click Intro", "click Play", "touch HeadItem", "click LArm", "click Next", "wait 0.14"));
             Assert.Contains(" | levels: LArm | ", GameScene.Run("wait 0.06"));
             Assert.Null(GameScene.Find<ObjectToPick>("HeadItem"));
+            Assert.Contains("shown: Pause Continue RestartEnd |", GameScene.Run("key escape"));
         }
 
         [Fact]
@@ -132,15 +133,11 @@ namespace Tests
         public void NextSceneShowsTheFirstLevelLeftUntilNoneIsLeft()
         {
             Play();
-            Settings.NextScene();
-            Assert.Contains(" | levels: LArm | ", GameScene.Describe());
-            foreach (string part in new[] { "LArm", "RArm", "LLeg", "RLeg" })
+            foreach (string shown in new[] { "LArm", "LArm RArm", "LArm RArm LLeg", "LArm RArm LLeg RLeg", "LArm RArm LLeg RLeg" })
             {
-                Settings.LoadScene(part);
-                GameScene.Find<LevelInfo>(part).gameObject.SetActive(false);
                 Settings.NextScene();
+                Assert.Contains(" | levels: " + shown + " | ", GameScene.Describe());
             }
-            Assert.Contains(" | levels: none | ", GameScene.Describe());
         }
 
         [Fact]

@@ -49,6 +49,7 @@ namespace Data
             LevelInfo go = allLevels.FirstOrDefault();
 
             go?.gameObject.SetActive(true);
+            currentLevel = go;
         }
 
         public void LoadScene(string name)

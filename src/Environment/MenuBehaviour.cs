@@ -100,6 +100,7 @@ namespace Environment
         
         private void Initialize(bool intro)
         {
+            player.PauseGame -= OnPause;
             player.PauseGame += OnPause;
             pause.SetActive(false);
             end.SetActive(false);
@@ -186,6 +187,8 @@ namespace Environment
             // Time must run again first, or DisableLast's 0.2 s delay never elapses. DisableLast
             // needs lastLevel, which is set by LoadScene.
             OnContinue();
+            continueBtn.gameObject.SetActive(true);
+            nextBtn.gameObject.SetActive(false);
             settings.DisableLast();
         }
     }
