@@ -1,6 +1,3 @@
-using Assigment;
-using UnityEngine;
-
 namespace Data
 {
     /// <summary>

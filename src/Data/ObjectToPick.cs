@@ -1,6 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
-using Data;
 using Environment;
 using Player;
 using Assigment;
