@@ -45,7 +45,6 @@ namespace UnityEngine
 
         public int layer { get; set; }
         public Transform transform { get; }
-        public GameObject gameObject => this;
         public bool activeSelf => active;
         public bool activeInHierarchy => active && (transform.parent?.gameObject.activeInHierarchy ?? true);
 

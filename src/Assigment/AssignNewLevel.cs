@@ -53,10 +53,10 @@ namespace Assigment
             {
                 // The label text is used as the level name. It must exactly match a
                 // LevelInfo.LevelName, and a button without a TextMeshProUGUI child throws here.
-                string button = go.gameObject.GetComponentInChildren<TextMeshProUGUI>().text;
-                Debug.Log("Go: " + button);
+                string levelName = go.GetComponentInChildren<TextMeshProUGUI>().text;
+                Debug.Log("Go: " + levelName);
 
-                settings.LoadScene(button);
+                settings.LoadScene(levelName);
             }
 
         }

@@ -46,10 +46,10 @@ namespace Data
             // The finished level leaves the list, so the first remaining entry comes next. When
             // the list is empty, nothing is activated.
             allLevels.Remove(currentLevel);
-            LevelInfo go = allLevels.FirstOrDefault();
+            LevelInfo nextLevel = allLevels.FirstOrDefault();
 
-            go?.gameObject.SetActive(true);
-            currentLevel = go;
+            nextLevel?.gameObject.SetActive(true);
+            currentLevel = nextLevel;
         }
 
         public void LoadScene(string name)
